@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace MP3Suite.Common.Tests
@@ -98,6 +99,31 @@ namespace MP3Suite.Common.Tests
             Assert.EndsWith(" [Debug] - second", alpha[1]);
             Assert.Equal(new[] { Path.Combine(@"C:\MP3Suite\Beta\logs", $"Beta_Log_{day}.txt") },
                 Directory.GetFiles(@"C:\MP3Suite\Beta\logs"));
+        }
+
+        [Fact]
+        public void Log_KeepsAppsApartWhenLoggingInParallel()
+        {
+            var threads = new Thread[8];
+            for (int t = 0; t < threads.Length; t++)
+            {
+                string app = t % 2 == 0 ? "Alpha" : "Beta";
+                threads[t] = new Thread(() =>
+                {
+                    for (int i = 0; i < 500; i++)
+                        Logger.Log(app, $"m{i}", LogSeverity.Info);
+                });
+                threads[t].Start();
+            }
+            foreach (var thread in threads)
+                thread.Join();
+
+            foreach (var app in new[] { "Alpha", "Beta" })
+            {
+                var file = Assert.Single(Directory.GetFiles($@"C:\MP3Suite\{app}\logs"));
+                Assert.StartsWith($"{app}_Log_", Path.GetFileName(file));
+                Assert.Equal(2000, File.ReadAllLines(file).Length);
+            }
         }
     }
 }
