@@ -46,6 +46,7 @@ namespace MP3Suite.Common.ConfigManager
         public static void SaveConfig(Dictionary<string, string> config)
         {
             var lines = config.Select(kvp => $"{kvp.Key}={kvp.Value}");
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(gsConfigPath)));
             File.WriteAllLines(gsConfigPath, lines);
         }
 
